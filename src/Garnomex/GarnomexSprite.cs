@@ -16,7 +16,7 @@ public class GarnomexSprite {
 		[HideInInspector]
 		public int CurrentState;
 		[HideInInspector]
-		public SpriteState[] States;
+		public SpriteState[] States = new SpriteState[0];
 		
 		
 		// flags
@@ -35,22 +35,22 @@ public class GarnomexSprite {
 		
 		//animation frames, tile must be the same size
 		public bool UseFrames;
-		public SpriteFrames FrameSettings;
+		public SpriteFrames FrameSettings = new SpriteFrames();
 		
 		
 		// text
 		public bool UseText;
-		public SpriteText TextSettings;
+		public SpriteText TextSettings = new SpriteText();
 		
 		// driver
 		public bool Driven;
-		public SpriteDriven DrivenBy;
+		public SpriteDriven DrivenBy = new SpriteDriven();
 		
 		// a child GUI
 		public D_GarnomexGUI ChildGUI;
 		
 		// Link for Layout (Layout)
-		public SpriteLink Link;
+		public SpriteLink Link = new SpriteLink();
 		
 		// Navigation (Navigation)
 		public SpriteNavigation Navigation;
@@ -144,7 +144,7 @@ public class GarnomexSprite {
 		
 		// Initial State
 		[HideInInspector]
-		public SpriteState  InitialState;
+		public SpriteState  InitialState = new SpriteState();
 		
 		
 		[HideInInspector]
@@ -394,10 +394,12 @@ public class GarnomexSprite {
 				TextSettings._renderer.receiveShadows = false;
 				
 				// File reading
-				if(TextSettings.FromFile != null) {
-					TextSettings.textMesh.text = TextSettings.FromFile.text;
-				} else {
-					TextSettings.textMesh.text = TextSettings.Text;
+				if(!TextSettings.TextBox) {
+					if(TextSettings.FromFile != null) {
+						TextSettings.textMesh.text = TextSettings.FromFile.text;
+					} else {
+						TextSettings.textMesh.text = TextSettings.Text;
+					}
 				}
 				
 				
@@ -521,8 +523,12 @@ public class GarnomexSprite {
 			s.InitialState.UVSizeU = s.UVCoords.width - UVCoords.x;
 			s.InitialState.UVSizeV = s.UVCoords.height - UVCoords.y;
 			s.InitialState.CurrentFrame = FrameSettings.CurrentFrame;
+			s.InitialState.IsButton = s.IsButton;
+			s.InitialState.UseText = s.UseText;
 			
 			if(UseText) {
+				InitialState.Text = TextSettings.Text;
+				InitialState.TextOnly = TextSettings.TextOnly;
 				if(TextSettings.TextBox) {
 					InitialState.TextSize = TextSettings.textBox.Size;
 				} else {
@@ -981,7 +987,7 @@ public class GarnomexSprite {
 			
 			// only make the hide
 			if(UseText && enable != e) {
-				TextSettings.go.SetActive(e);
+				TextSettings.go?.SetActive(e);
 				
 				if(TextSettings.textBox) {			
 					TextSettings.textBox.UpdateText();
@@ -1008,7 +1014,7 @@ public class GarnomexSprite {
 				k = (reference)*6;
 				
 				if(UseText) {
-					TextSettings.go.SetActive(enable);
+					TextSettings.go?.SetActive(enable);
 					// Text-only sprites never draw a quad, so their triangles stay collapsed even
 					// when enabled.
 					if(TextSettings.TextOnly) {

@@ -10,3 +10,24 @@ public class StateMachine<T> : StateMachine where T : State_Controller
   public T sc {get{return base.sc as T;}}
 }
 }
+
+namespace Garnomex
+{
+/// <summary>
+/// The current state's handlers, one slot per SM_STATE_EVENT, and the controller they serve.
+/// </summary>
+public class StateMachine
+{
+  public delegate void Caller();
+
+  public Caller[] sm_events = new Caller[6];
+
+  /// <summary>
+  /// A state asks for the next state by setting its handlers here; the controller installs them
+  /// on its next tick.
+  /// </summary>
+  public Caller[] next_events;
+
+  public State_Controller sc;
+}
+}
