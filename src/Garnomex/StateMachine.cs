@@ -9,10 +9,7 @@ public class StateMachine<T> : StateMachine where T : State_Controller
   /// </summary>
   public T sc {get{return base.sc as T;}}
 }
-}
 
-namespace Garnomex
-{
 /// <summary>
 /// The current state's handlers, one slot per SM_STATE_EVENT, and the controller they serve.
 /// </summary>

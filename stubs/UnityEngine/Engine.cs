@@ -139,7 +139,7 @@ namespace UnityEngine {
 			}
 			
 			foreach(Behaviour b in live) {
-				if(started.Add(b)) {
+				if(b.gameObject.activeInHierarchy && started.Add(b)) {
 					Call(b, "Start");
 				}
 			}
@@ -189,7 +189,7 @@ namespace UnityEngine {
 			for(Type t = c.GetType(); t != typeof(Component); t = t.BaseType) {
 				MethodInfo m = t.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
 				if(m != null) {
-					m.Invoke(c, null);
+					m.Invoke(c, BindingFlags.DoNotWrapExceptions, null, null, null);
 					return;
 				}
 			}
