@@ -251,4 +251,19 @@ public class GuiLayoutTests : Scene
 		Assert.Equal(Color.white, s.color);
 		Assert.True(s.IsButton);
 	}
+
+	[Fact]
+	public void StatesHideTheTextThatResetStateShowsAgain()
+	{
+		GarnomexSprite s = TextSprite("s", "hi");
+		s.StoreInitialState = true;
+		s.States = new[] { new SpriteState(), new SpriteState() };
+		Started(s);
+
+		s.SetState(1);
+		Assert.False(s.TextSettings.go.activeInHierarchy);
+		s.ResetState();
+		Assert.True(s.UseText);
+		Assert.True(s.TextSettings.go.activeInHierarchy);
+	}
 }

@@ -685,8 +685,8 @@ public class GarnomexSprite {
 			
 			// text state config
 			
-			if(!UseText && ss.UseText) {
-				TextSettings.go.SetActive(true);
+			if(UseText != ss.UseText) {
+				TextSettings.go.SetActive(ss.UseText);
 			}
 			
 			UseText = ss.UseText;
@@ -2203,6 +2203,10 @@ public class GarnomexSprite {
 			// when frames are on and the frame differs.
 			UVCoords = InitialState.UVCoords;
 			SetFrame (InitialState.CurrentFrame);
+			
+			if(UseText != InitialState.UseText) {
+				TextSettings.go.SetActive(InitialState.UseText && enable);
+			}
 			
 			UseText = InitialState.UseText;
 			
