@@ -9,9 +9,9 @@ public class State_Controller_L: State_Controller
       if(State_Machine == null)
         return;    
       
-      // Processing first lets a handler installed for slot 5 run this frame.
+      // Processing first lets a handler installed for the LateUpdate slot run this frame.
       SM_PROCESS_EVENT(SM_STATE_EVENT.STATE_LATEUPDATE);
-      fn = State_Machine.sm_events[5];
+      fn = State_Machine.sm_events[(int)SM_STATE_EVENT.STATE_LATEUPDATE];
       if(fn!=null)
       {
           // The handler reads its controller from sc, so set it first.
