@@ -17,7 +17,7 @@ namespace Garnomex
 		{
 			// This is the inverse of FloatToByte up to a step of (max-min)/255. With 0..10, 128
 			// comes back as about 5.02.
-			float b = (float)source / 255f;
+			float b = source / 255f;
 			b *= max - min;
 			return b + min;
 		}

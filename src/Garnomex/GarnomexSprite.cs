@@ -340,8 +340,8 @@ public class GarnomexSprite {
 				for(i=0; i<FrameSettings.maxframes; i++) {
 					// Frames run left to right, then downward row by row. For example, with
 					// FramesX = 4, frame 5 is column 1, row 1.
-					curFrameX = (float)(i % FrameSettings.FramesX);
-					curFrameY = (float)(i / FrameSettings.FramesX);
+					curFrameX = i % FrameSettings.FramesX;
+					curFrameY = i / FrameSettings.FramesX;
 					frameOffsetX  = curFrameX * frameWidth;
 					frameOffsetY = curFrameY * frameHeight;
 				
