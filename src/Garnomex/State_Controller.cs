@@ -29,12 +29,7 @@ public class State_Controller: MonoBehaviour
         return;
 
       SM_PROCESS_EVENT(SM_STATE_EVENT.STATE_UPDATE);
-      fn = State_Machine.sm_events[(int)SM_STATE_EVENT.STATE_UPDATE];
-      if(fn!=null)
-      {
-          State_Machine.sc = this;
-          fn();
-      }
+      Call(SM_STATE_EVENT.STATE_UPDATE);
   }
 
   /// <summary>
